@@ -3,14 +3,6 @@ using UnityEngine.UI;
 using TMPro;
 using System.Collections.Generic;
 
-[System.Serializable]
-public class ColorSetting
-{
-    public float hue;
-    public float value;
-    public float alpha;
-}
-
 /// <summary>
 /// Applies hue, brightness and transparency from each slider group to up to six images and one text
 /// object, raising OnColorChanged with the result.
