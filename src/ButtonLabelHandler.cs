@@ -252,9 +252,9 @@ public class ButtonLabelHandler : MonoBehaviour
             {
                 if (buttonLabel.label == null)
                 {
-                    // The saved color goes through the UnityEngine.Color overload, so the data
-                    // entry is created with isButtonLabel false.
-                    GameObject labelObject = textLabelManager.AddTextLabel(entry.position.ToVector2(), entry.fontSize, entry.text, entry.color.ToColor(), false);
+                    // Created through the SerializableColor overload, so the data entry is marked
+                    // isButtonLabel and is not saved again among the text labels.
+                    GameObject labelObject = textLabelManager.AddTextLabel(entry.position.ToVector2(), entry.fontSize, entry.text, new SerializableColor(entry.color.ToColor()), false, true);
                     buttonLabel.label = labelObject.GetComponent<TextMeshProUGUI>();
                 }
                 else
@@ -268,7 +268,7 @@ public class ButtonLabelHandler : MonoBehaviour
             else
             {
                 var newButtonLabel = new ButtonLabel { actionName = entry.actionName, label = null };
-                GameObject labelObject = textLabelManager.AddTextLabel(entry.position.ToVector2(), entry.fontSize, entry.text, entry.color.ToColor(), false);
+                GameObject labelObject = textLabelManager.AddTextLabel(entry.position.ToVector2(), entry.fontSize, entry.text, new SerializableColor(entry.color.ToColor()), false, true);
                 newButtonLabel.label = labelObject.GetComponent<TextMeshProUGUI>();
                 buttonLabels.Add(newButtonLabel);
                 SubscribeToAction(newButtonLabel);

@@ -14,8 +14,8 @@ public class RebindManager : MonoBehaviour
     public static RebindManager Instance { get; private set; }
     public TextMeshProUGUI rebindingStatusText;
     /// <summary>
-    /// Keyed by action name. Only StartRebind writes here; RebindAction and ApplyBindings leave it
-    /// unchanged, so GetBindingPaths reports only the bindings made through StartRebind.
+    /// Keyed by action name. StartRebind and ApplyBindings write here; RebindAction leaves it
+    /// unchanged, so GetBindingPaths reports the bindings made through StartRebind or loaded.
     /// </summary>
     private Dictionary<string, string> actionBindings = new Dictionary<string, string>();
     /// <summary>
@@ -266,6 +266,7 @@ public class RebindManager : MonoBehaviour
             {
                 // Apply binding overrides
                 action.ApplyBindingOverride(path);
+                actionBindings[actionName] = path;
                 Debug.Log($"Applied binding {actionName} to {path}.");
             }
             else
