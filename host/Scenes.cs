@@ -19,6 +19,10 @@ public static class Scenes
 
     public static void Start()
     {
+        // As a player does at start, before the first scene: the scripts' RuntimeInitializeOnLoadMethod methods run.
+        foreach (MethodInfo method in typeof(ProfileManager).Assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                     .Where(m => m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute))))
+            method.Invoke(null, null);
         SceneManager.Register("ConLay", BuildConLay);
         var splash = new GameObject("Splash");
         splash.SetActive(false);

@@ -40,6 +40,11 @@ public class ButtonHandler : MonoBehaviour {
     /// ButtonHandler has woken before.
     /// </summary>
     private static bool isInitialized = false;
+    /// <summary>
+    /// The handlers of each indicator's action and each label, kept so that subscribing again
+    /// replaces them.
+    /// </summary>
+    private ActionSubscriptions subscriptions = new ActionSubscriptions();
     public ButtonLabelHandler buttonLabelHandler;
     
     public static ButtonHandler Instance { get; private set; }
@@ -75,8 +80,7 @@ public class ButtonHandler : MonoBehaviour {
 
     void Start()
     {
-        // Runs again after Awake when a label handler is set, adding a second subscription per
-        // label.
+        // Runs again after Awake when a label handler is set, replacing each label's subscription.
         InitializeButtonLabelHandler();
     }
 
@@ -96,12 +100,8 @@ public class ButtonHandler : MonoBehaviour {
         var action = buttonLabelHandler.playerInput.actions.FindAction(buttonLabel.actionName, false);
         if (action != null)
         {
-            // Each lambda is a new delegate, so these removals never match an earlier subscription
-            // and repeated calls add duplicate handlers.
-            action.performed -= ctx => ChangeLabelColor(buttonLabel, true);
-            action.canceled -= ctx => ChangeLabelColor(buttonLabel, false);
-            action.performed += ctx => ChangeLabelColor(buttonLabel, true);
-            action.canceled += ctx => ChangeLabelColor(buttonLabel, false);
+            // Repeated calls replace the label's earlier handlers.
+            subscriptions.Subscribe(buttonLabel, action, ctx => ChangeLabelColor(buttonLabel, true), ctx => ChangeLabelColor(buttonLabel, false));
             Debug.Log($"Subscribed to action {buttonLabel.actionName}");
         }
     }
@@ -175,12 +175,8 @@ public class ButtonHandler : MonoBehaviour {
 
     void HandleReboundAction(InputAction action) {
         if (indicators.TryGetValue(action.name, out var indicator)) {
-            // As with labels, these removals match nothing, so every rebind adds another pair of
-            // handlers.
-            action.performed -= ctx => ChangeIndicatorColor(indicator, true, action.name);
-            action.canceled -= ctx => ChangeIndicatorColor(indicator, false, action.name);
-            action.performed += ctx => ChangeIndicatorColor(indicator, true, action.name);
-            action.canceled += ctx => ChangeIndicatorColor(indicator, false, action.name);
+            // As with labels, every rebind replaces the action's earlier handlers.
+            subscriptions.Subscribe(action.name, action, ctx => ChangeIndicatorColor(indicator, true, action.name), ctx => ChangeIndicatorColor(indicator, false, action.name));
             Debug.Log($"Subscribed to {action.name} for UI updates.");
         } else {
             Debug.LogError($"No indicator found for action {action.name}");

@@ -23,6 +23,10 @@ public class ButtonLabelHandler : MonoBehaviour
     /// to labels in the matching state.
     /// </summary>
     private Dictionary<string, bool> buttonActiveStates = new Dictionary<string, bool>();
+    /// <summary>
+    /// Each label's handlers on its action, kept so that they can be replaced and removed.
+    /// </summary>
+    private ActionSubscriptions subscriptions = new ActionSubscriptions();
 
     [Serializable]
     public class ButtonLabel
@@ -133,9 +137,8 @@ public class ButtonLabelHandler : MonoBehaviour
             buttonLabel.label.text = value;
         }
 
-        // Any earlier pressed color is reset to normal, while buttonActiveStates is reset
-        // separately in SubscribeToAction.
-        buttonLabel.label.color = buttonColorManager.NormalColor;
+        // A label whose button is held keeps the activated color.
+        buttonLabel.label.color = IsButtonActive(buttonLabel.actionName) ? buttonColorManager.ActivatedColor : buttonColorManager.NormalColor;
         SubscribeToAction(buttonLabel);
     }
 
@@ -150,15 +153,10 @@ public class ButtonLabelHandler : MonoBehaviour
         var action = playerInput.actions.FindAction(buttonLabel.actionName, false);
         if (action != null)
         {
-            // Each lambda is a new delegate instance, so these removals match nothing, and every
-            // call adds one more pair of handlers to the action.
-            action.performed -= ctx => ChangeLabelColor(buttonLabel, true);
-            action.canceled -= ctx => ChangeLabelColor(buttonLabel, false);
-            action.performed += ctx => ChangeLabelColor(buttonLabel, true);
-            action.canceled += ctx => ChangeLabelColor(buttonLabel, false);
-            // Every resubscribe marks the action as not pressed, even if it is held at that
-            // moment.
-            buttonActiveStates[buttonLabel.actionName] = false; // Initialize as inactive
+            // Replaces the label's earlier handlers, so each label has one pair on the action.
+            subscriptions.Subscribe(buttonLabel, action, ctx => ChangeLabelColor(buttonLabel, true), ctx => ChangeLabelColor(buttonLabel, false));
+            // A resubscribe keeps the pressed state of an action that is held at that moment.
+            buttonActiveStates.TryAdd(buttonLabel.actionName, false); // Initialize as inactive
             Debug.Log($"Subscribed to action {buttonLabel.actionName}");
         }
         else
@@ -167,12 +165,20 @@ public class ButtonLabelHandler : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        foreach (var buttonLabel in buttonLabels)
+        {
+            subscriptions.Unsubscribe(buttonLabel);
+        }
+    }
+
     private void ChangeLabelColor(ButtonLabel buttonLabel, bool isActive)
     {
+        buttonActiveStates[buttonLabel.actionName] = isActive;
         if (buttonLabel.label != null)
         {
             buttonLabel.label.color = isActive ? buttonColorManager.ActivatedColor : buttonColorManager.NormalColor;
-            buttonActiveStates[buttonLabel.actionName] = isActive;
             Debug.Log($"Changed color of {buttonLabel.actionName} to {buttonLabel.label.color} and set active state to {isActive}");
         }
         else
@@ -240,8 +246,8 @@ public class ButtonLabelHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Entries are matched by action name; unknown names create and subscribe a new label, while
-    /// existing entries are not resubscribed.
+    /// Entries are matched by action name; a label created here, for a new or an existing entry, is
+    /// subscribed, while an existing label is only updated.
     /// </summary>
     public void ApplyButtonLabelData(List<ButtonLabelData> data)
     {
@@ -256,6 +262,7 @@ public class ButtonLabelHandler : MonoBehaviour
                     // isButtonLabel and is not saved again among the text labels.
                     GameObject labelObject = textLabelManager.AddTextLabel(entry.position.ToVector2(), entry.fontSize, entry.text, new SerializableColor(entry.color.ToColor()), false, true);
                     buttonLabel.label = labelObject.GetComponent<TextMeshProUGUI>();
+                    SubscribeToAction(buttonLabel);
                 }
                 else
                 {
@@ -277,14 +284,16 @@ public class ButtonLabelHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears the press states too, so no stale pressed flag survives for a reused action name; the
-    /// text manager's own lists still reference the destroyed objects.
+    /// Removes each label's handlers and clears the press states too, so no stale handler or pressed
+    /// flag survives for a reused action name; the text manager's own lists still reference the
+    /// destroyed objects.
     /// </summary>
     public void ClearButtonLabels()
     {
         Debug.Log("Clearing button labels...");
         foreach (var buttonLabel in buttonLabels)
         {
+            subscriptions.Unsubscribe(buttonLabel);
             if (buttonLabel.label != null)
             {
                 Destroy(buttonLabel.label.gameObject);

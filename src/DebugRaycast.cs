@@ -23,6 +23,8 @@ public class DebugRaycast : MonoBehaviour
     void OnDisable()
     {
         clickAction.Disable();
+        // The next OnEnable creates a new action, so this one is released.
+        clickAction.Dispose();
     }
 
     private void OnClick(InputAction.CallbackContext context)

@@ -41,4 +41,8 @@ internal static class RegisterPOVToDirectionProcessor
     {
         InputSystem.RegisterProcessor<POVToDirectionProcessor>();
     }
+
+    // A player has no editor attribute: this call at start runs the static constructor above.
+    [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
+    static void Initialize() { }
 }

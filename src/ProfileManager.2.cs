@@ -511,11 +511,12 @@ public class ProfileManager : MonoBehaviour
         // Writes PlayerPrefs to disk now, so the last-used name survives a crash before quitting.
         PlayerPrefs.Save();
 
-        // The rebuild resets the dropdown, so the caption is set afterwards to show the name just
-        // saved.
+        // The rebuild resets the dropdown, so the name just saved is selected afterwards, without
+        // loading it again.
         RefreshProfileDropdown();
 
         // Show the saved profile in the dropdown caption
+        profileDropdown.SetValueWithoutNotify(profileDropdown.options.FindIndex(option => option.text == profile.name));
         profileDropdown.captionText.text = profile.name;
 
         Debug.Log("Profile data updated and ready for save.");

@@ -14,8 +14,8 @@ public class RebindManager : MonoBehaviour
     public static RebindManager Instance { get; private set; }
     public TextMeshProUGUI rebindingStatusText;
     /// <summary>
-    /// Keyed by action name. StartRebind and ApplyBindings write here; RebindAction leaves it
-    /// unchanged, so GetBindingPaths reports the bindings made through StartRebind or loaded.
+    /// Keyed by action name. Both rebind methods, ApplyBindings and the clearing of conflicts write
+    /// here, so GetBindingPaths reports every binding made or loaded.
     /// </summary>
     private Dictionary<string, string> actionBindings = new Dictionary<string, string>();
     /// <summary>
@@ -31,6 +31,10 @@ public class RebindManager : MonoBehaviour
     /// here, so RebindAction cannot cancel them.
     /// </summary>
     private InputActionRebindingExtensions.RebindingOperation rebindOperation;
+    /// <summary>
+    /// The timer that clears the status text; each popup stops the one still running.
+    /// </summary>
+    private Coroutine clearStatusCoroutine;
 
     // Public InputActions for easy access
     public InputAction R_XAction { get; private set; }
@@ -211,10 +215,14 @@ public class RebindManager : MonoBehaviour
                 // before this call.
                 FinishRebinding(operation, actionToRebind);
 
-                // The action stays disabled if the operation is cancelled, because only completion
-                // re-enables it.
+                // Completion and cancellation both re-enable the action.
                 actionToRebind.Enable();
                 ShowRebindSuccessfulPopup();
+            })
+            .OnCancel(operation =>
+            {
+                operation.Dispose();
+                actionToRebind.Enable();
             })
             .Start();
     }
@@ -251,11 +259,14 @@ public class RebindManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Unknown action names are logged and skipped. The event still fires once at the end, even for
-    /// an empty dictionary.
+    /// The loaded bindings replace all earlier ones, so an action they do not name returns to its
+    /// asset binding. Unknown action names are logged and skipped. The event still fires once at the
+    /// end, even for an empty dictionary.
     /// </summary>
     public void ApplyBindings(Dictionary<string, string> loadedBindings)
     {
+        actionAsset.RemoveAllBindingOverrides();
+        actionBindings.Clear();
         foreach (var kvp in loadedBindings)
         {
             string actionName = kvp.Key;
@@ -279,14 +290,14 @@ public class RebindManager : MonoBehaviour
 
     public void RebindAction(InputAction action, string actionKey)
     {
-        // Disable the action to prevent interference during rebinding
-        action.Disable();
-
-        // Cancel any previous rebind operation
+        // Cancel any previous rebind operation; its cancel handler re-enables its action
         if (rebindOperation != null && !rebindOperation.completed)
         {
             rebindOperation.Cancel();
         }
+
+        // Disable the action to prevent interference during rebinding
+        action.Disable();
 
         // Perform the rebinding
         rebindOperation = action.PerformInteractiveRebinding()
@@ -310,7 +321,8 @@ public class RebindManager : MonoBehaviour
                 // Apply the rebind
                 action.ApplyBindingOverride(controlPath);
 
-                // Store the device ID
+                // Store the path and the device ID
+                actionBindings[action.name] = controlPath;
                 actionDeviceIDs[actionKey] = deviceId;
 
                 // Dispose of the rebinding operation
@@ -330,30 +342,38 @@ public class RebindManager : MonoBehaviour
 
                 RebindManager.OnActionsUpdated?.Invoke();
             })
+            .OnCancel(operation =>
+            {
+                operation.Dispose();
+                action.Enable();
+            })
             .Start();
     }
 
     private void ShowRebindingStatusPopup(string message)
     {
         rebindingStatusText.text = message;
-        // Each call starts its own 3-second timer. An earlier timer still running can blank a
-        // message set later.
-        StartCoroutine(ClearStatusTextAfterDelay(3f));
+        // Each call starts its own 3-second timer and stops an earlier one, so that it cannot blank
+        // a message set later.
+        if (clearStatusCoroutine != null) StopCoroutine(clearStatusCoroutine);
+        clearStatusCoroutine = StartCoroutine(ClearStatusTextAfterDelay(3f));
     }
 
     private void ShowRebindSuccessfulPopup()
     {
         rebindingStatusText.text = "Rebind Successful";
-        StartCoroutine(ClearStatusTextAfterDelay(3f));
+        if (clearStatusCoroutine != null) StopCoroutine(clearStatusCoroutine);
+        clearStatusCoroutine = StartCoroutine(ClearStatusTextAfterDelay(3f));
     }
 
     /// <summary>
-    /// Compares effectivePath, which is the override path if one exists, otherwise the asset path,
-    /// against the selected control's path string. The comparison is exact text, so both must use
-    /// the same path form to match.
+    /// Matches effectivePath, which is the override path if one exists, otherwise the asset path,
+    /// against the selected control, so a layout path such as "&lt;Joystick&gt;/button9" matches
+    /// the control "/Joystick/button9" too.
     /// </summary>
     private void ClearConflictingBindings(string newControlPath)
     {
+        InputControl newControl = InputSystem.FindControl(newControlPath);
         foreach (var actionMap in actionAsset.actionMaps)
         {
             foreach (var action in actionMap.actions)
@@ -361,10 +381,12 @@ public class RebindManager : MonoBehaviour
                 for (int i = 0; i < action.bindings.Count; i++)
                 {
                     // Check if any action is using the new control path
-                    if (action.bindings[i].effectivePath == newControlPath)
+                    if (!string.IsNullOrEmpty(action.bindings[i].effectivePath) && InputControlPath.Matches(action.bindings[i].effectivePath, newControl))
                     {
-                        // Remove the binding override if there's a conflict
-                        action.RemoveBindingOverride(i);
+                        // An override is removed; an asset binding is cleared by an empty override
+                        if (action.bindings[i].overridePath == null) action.ApplyBindingOverride(i, "");
+                        else action.RemoveBindingOverride(i);
+                        actionBindings[action.name] = action.bindings[i].effectivePath;
                         Debug.Log($"Removed conflicting binding for {action.name} at {newControlPath}");
                     }
                 }

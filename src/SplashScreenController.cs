@@ -34,6 +34,8 @@ public class SplashScreenController : MonoBehaviour
             yield return null;
         }
 
+        // Kept through the load, so that the fade-in below runs over the new scene; FadeIn destroys it.
+        DontDestroyOnLoad(gameObject);
         SceneManager.LoadScene("ConLay");
         StartCoroutine(FadeIn());
     }
@@ -52,5 +54,6 @@ public class SplashScreenController : MonoBehaviour
 
         // The loop stops before alpha reaches its end value, so it is forced to exactly zero here.
         fadeImage.color = new Color(currentColor.r, currentColor.g, currentColor.b, 0f);
+        Destroy(gameObject);
     }
 }

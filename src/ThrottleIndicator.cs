@@ -52,8 +52,8 @@ public class ThrottleIndicator : MonoBehaviour
         // Read the value of SA_Throttle
         float throttle = SA_ThrottleAction.action.ReadValue<float>();
 
-        // Apply inversion if needed
-        throttle *= isThrottleInverted ? -1 : 1;
+        // Inversion reverses the throttle within 0..1
+        throttle = isThrottleInverted ? 1f - throttle : throttle;
 
         // Update the slider value
         throttleSlider.value = Mathf.Clamp01(throttle);

@@ -13,6 +13,15 @@ namespace UnityEngine
 
     public enum FindObjectsSortMode { None, InstanceID }
 
+    public enum RuntimeInitializeLoadType { BeforeSceneLoad }
+
+    /// <summary>Marks a static method that the host runs once at start, before the first scene.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class RuntimeInitializeOnLoadMethodAttribute : Attribute
+    {
+        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { }
+    }
+
     public class Object
     {
         internal bool destroyed, pendingDestroy;
@@ -134,7 +143,10 @@ namespace UnityEngine
         }
     }
 
-    public class Coroutine { }
+    public class Coroutine
+    {
+        internal EngineLoop.Routine routine;
+    }
 
     public class MonoBehaviour : Behaviour
     {
@@ -142,8 +154,10 @@ namespace UnityEngine
         {
             var running = new EngineLoop.Routine { owner = this, steps = routine };
             if (EngineLoop.Step(running)) EngineLoop.routines.Add(running);
-            return new Coroutine();
+            return new Coroutine { routine = running };
         }
+
+        public void StopCoroutine(Coroutine coroutine) => EngineLoop.routines.Remove(coroutine.routine);
     }
 
     public class WaitForSeconds

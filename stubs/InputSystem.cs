@@ -45,6 +45,8 @@ namespace UnityEngine.InputSystem
         internal static readonly List<InputActionRebindingExtensions.RebindingOperation> listening = new List<InputActionRebindingExtensions.RebindingOperation>();
         internal static readonly Dictionary<string, Type> processors = new Dictionary<string, Type>();
 
+        public static InputControl FindControl(string path) => controls.Values.FirstOrDefault(c => Matches(path, c.path));
+
         public static void RegisterProcessor<T>() => processors[typeof(T).Name.Replace("Processor", "")] = typeof(T);
 
         /// <summary>The host sets a control (a float, or a Vector2 for a hat or the mouse position), as a device would.</summary>
@@ -100,10 +102,15 @@ namespace UnityEngine.InputSystem
     {
         public string path;
         public string overridePath;
-        public string effectivePath => string.IsNullOrEmpty(overridePath) ? path : overridePath;
+        public string effectivePath => overridePath ?? path;
     }
 
-    public class InputAction
+    public static class InputControlPath
+    {
+        public static bool Matches(string expected, InputControl control) => InputSystem.Matches(expected, control.path);
+    }
+
+    public class InputAction : IDisposable
     {
         public struct CallbackContext { }
 
@@ -135,6 +142,8 @@ namespace UnityEngine.InputSystem
             value = null;
             InputSystem.enabledActions.Remove(this);
         }
+
+        public void Dispose() => Disable();
 
         public TValue ReadValue<TValue>() where TValue : struct => value is TValue v ? v : default;
 
@@ -219,14 +228,17 @@ namespace UnityEngine.InputSystem
     public static class InputActionRebindingExtensions
     {
         public static void ApplyBindingOverride(this InputAction action, string path) => action.bindings.ForEach(b => b.overridePath = path);
+        public static void ApplyBindingOverride(this InputAction action, int bindingIndex, string path) => action.bindings[bindingIndex].overridePath = path;
         public static void RemoveBindingOverride(this InputAction action, int bindingIndex) => action.bindings[bindingIndex].overridePath = null;
+        public static void RemoveAllBindingOverrides(this InputActionAsset asset) =>
+            asset.actionMaps.SelectMany(m => m.actions).SelectMany(a => a.bindings).ToList().ForEach(b => b.overridePath = null);
         public static RebindingOperation PerformInteractiveRebinding(this InputAction action) => new RebindingOperation();
 
         /// <summary>While started, takes the next non-zero control that no exclusion matches; that input reaches no action.</summary>
         public sealed class RebindingOperation : IDisposable
         {
             readonly List<string> excluded = new List<string>();
-            Action<RebindingOperation> onComplete;
+            Action<RebindingOperation> onComplete, onCancel;
             public InputControl selectedControl { get; private set; }
             public bool completed { get; private set; }
 
@@ -242,14 +254,25 @@ namespace UnityEngine.InputSystem
                 return this;
             }
 
+            public RebindingOperation OnCancel(Action<RebindingOperation> callback)
+            {
+                onCancel = callback;
+                return this;
+            }
+
             public RebindingOperation Start()
             {
                 InputSystem.listening.Add(this);
                 return this;
             }
 
-            public void Cancel() => InputSystem.listening.Remove(this);
-            public void Dispose() => Cancel();
+            /// <summary>Stops listening; an operation that was listening runs its cancel callback.</summary>
+            public void Cancel()
+            {
+                if (InputSystem.listening.Remove(this)) onCancel?.Invoke(this);
+            }
+
+            public void Dispose() => InputSystem.listening.Remove(this);
             internal bool Excludes(string controlPath) => excluded.Any(p => InputSystem.Matches(p, controlPath));
 
             internal void Take(InputControl control)

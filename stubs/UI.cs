@@ -143,10 +143,15 @@ namespace TMPro
             {
                 int next = Mathf.Clamp(value, -1, options.Count - 1);
                 if (next == current) return;
-                current = next;
-                if (captionText != null) captionText.text = next >= 0 ? options[next].text : "";
+                SetValueWithoutNotify(next);
                 onValueChanged.Invoke(next);
             }
+        }
+
+        public void SetValueWithoutNotify(int input)
+        {
+            current = Mathf.Clamp(input, -1, options.Count - 1);
+            if (captionText != null) captionText.text = current >= 0 ? options[current].text : "";
         }
 
         public void ClearOptions()

@@ -87,6 +87,7 @@ public class InputTests
         Assert.False(ButtonHandler.Instance.IsButtonActive("B3"));
         H.Do("release /Joystick/button3", "press /Joystick/button9");
         Assert.True(ButtonHandler.Instance.IsButtonActive("B3"));
+        Assert.False(ButtonHandler.Instance.IsButtonActive("B9"));
         H.Do("wait 3");
         Assert.Equal("", H.Get<TMPro.TMP_Text>("RebindManager.rebindingStatusText").text);
     }
@@ -105,10 +106,14 @@ public class InputTests
         Assert.Equal("<Joystick>/button3", RebindManager.Instance.B3Action.bindings[0].effectivePath);
         Assert.Equal("/Joystick/button9", RebindManager.Instance.B4Action.bindings[0].effectivePath);
 
+        RebindManager.Instance.RebindAction(RebindManager.Instance.B6Action, "sixth");
         RebindManager.Instance.RebindAction(RebindManager.Instance.B5Action, "fifth");
         H.Do("press /Joystick/button12");
         Assert.Equal("/Joystick/button12", RebindManager.Instance.B5Action.bindings[0].effectivePath);
         Assert.StartsWith("B5 successfully rebound to '/Joystick/button12'", H.Get<TMPro.TMP_Text>("RebindManager.rebindingStatusText").text);
+        Assert.Equal("/Joystick/button12", RebindManager.Instance.GetBindingPaths()["B5"]);
+        H.Do("press /Joystick/button6");
+        Assert.True(ButtonHandler.Instance.IsButtonActive("B6"));
     }
 
     [Fact]
@@ -119,8 +124,7 @@ public class InputTests
             .Zip(new[] { "R_X", "R_Y", "L_X", "L_Y", "R_X1", "R_Y1", "L_X1", "L_Y1" }, (a, name) => (name, a.Item2, a.Item3, 65f))
             .Concat(new (string, int, System.Func<float>, float)[] {
                 ("SA_Vertical", 9, () => H.Get<Slider>("ThrustIndicator").value, 0.5f),
-                ("SA_Horizontal", 10, () => H.Get<Slider>("RollIndicator").value, 0.5f),
-                ("SA_Throttle", 11, () => H.Get<Slider>("ThrottleIndicator").value, 0.5f) });
+                ("SA_Horizontal", 10, () => H.Get<Slider>("RollIndicator").value, 0.5f) });
         foreach (var (name, axis, read, shown) in axes)
         {
             H.Do($"move /Joystick/axis{axis} 0.5");
@@ -128,6 +132,8 @@ public class InputTests
             H.Do($"toggle InputToggleManager.{name}InversionToggle on", $"move /Joystick/axis{axis} -0.5");
             Assert.Equal(shown, read());
         }
+        H.Do("move /Joystick/axis11 0.25", "toggle InputToggleManager.SA_ThrottleInversionToggle on");
+        Assert.Equal(0.75f, H.Get<Slider>("ThrottleIndicator").value);
     }
 
     [Fact]

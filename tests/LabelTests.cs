@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -40,9 +41,15 @@ public class LabelTests
         Assert.Equal(ButtonColorManager.Instance.ActivatedColor, label.color);
         H.Do("release /Joystick/button1", "type ButtonLabelHandler.inputField Shoot", "call ButtonLabelHandler.AddButtonLabelB1");
         Assert.Equal("Shoot", H.Script<ButtonLabelHandler>().buttonLabels.Single().label.text);
+        int pressed = Regex.Matches(H.Log, "of B1 to .* state to True").Count;
+        H.Do("press /Joystick/button1");
+        Assert.Equal(pressed + 2, Regex.Matches(H.Log, "of B1 to .* state to True").Count);
+        H.Do("release /Joystick/button1");
 
         H.Do("type ButtonLabelHandler.inputField", "call ButtonLabelHandler.AddButtonLabelB2");
         Assert.Single(H.Script<ButtonLabelHandler>().buttonLabels);
         Assert.Contains("[Warning] Input field is empty.", H.Log);
+        H.Do("call ButtonLabelHandler.ClearButtonLabels", "press /Joystick/button1", "release /Joystick/button1");
+        Assert.DoesNotContain("Label for action B1 is null", H.Log);
     }
 }

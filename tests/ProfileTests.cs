@@ -28,6 +28,7 @@ public class ProfileTests
 
         JObject saved = JObject.Parse(File.ReadAllText(H.ProfileFile("Race")));
         Assert.Equal("/Joystick/button9", (string)saved["bindings"]["B3"]);
+        Assert.Equal("", (string)saved["bindings"]["B9"]);
         Assert.True((bool)saved["inversionToggles"]["R_X"]);
         Assert.False((bool)saved["visibilityToggles"]["B7"]);
         Assert.Equal(0.25f, (float)saved["colorSettings"][1]["hue"]);
@@ -58,9 +59,10 @@ public class ProfileTests
         H.Do("click MenuManager.B3rebindButton", "press /Joystick/button9", "release /Joystick/button9");
         H.Do("type ButtonLabelHandler.inputField Fire", "call ButtonLabelHandler.AddButtonLabelB1", "drag B4 1003 296");
         Save("P");
-        H.Do("pick ProfileManager.profileDropdown 1", "pick ProfileManager.profileDropdown 0");
+        H.Do("pick ProfileManager.profileDropdown 0");
         Assert.Equal(new Vector2(965, -438), At("B4"));
         Assert.Empty(LabelTexts);
+        Assert.Equal("<Joystick>/button3", RebindManager.Instance.B3Action.bindings[0].effectivePath);
         H.Do("pick ProfileManager.profileDropdown 1");
         Assert.Equal(new Vector2(40, -240), At("B4"));
         Assert.Equal(new[] { "Fire" }, LabelTexts);
@@ -80,7 +82,7 @@ public class ProfileTests
         H.Fresh();
         H.Do("drag B4 1003 296");
         Save("P");
-        H.Do("pick ProfileManager.profileDropdown 1", "click ProfileManager.deleteButton");
+        H.Do("click ProfileManager.deleteButton");
         Assert.False(File.Exists(H.ProfileFile("P")));
         Assert.Equal(new[] { "Default" }, Options);
         Assert.Equal(new Vector2(965, -438), At("B4"));

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
 
@@ -21,9 +24,16 @@ public class StartTests
         H.Do("wait 1.5");
         Assert.InRange(image.color.a, 0.3f, 0.7f);
         H.Do("wait 1.7");
-        Assert.Null(H.Obj("Splash"));
         Assert.True(H.Obj("Canvas").activeInHierarchy);
         Assert.NotNull(H.Script<ProfileManager>());
+        Assert.InRange(image.color.a, 0.9f, 1f);
+        H.Do("wait 1.5");
+        Assert.InRange(image.color.a, 0.3f, 0.7f);
+        H.Do("wait 1.6");
+        Assert.Null(H.Obj("Splash"));
+
+        var processors = (Dictionary<string, Type>)typeof(InputSystem).GetField("processors", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.Equal(typeof(POVToDirectionProcessor), processors["POVToDirection"]);
     }
 
     [Fact]
