@@ -60,7 +60,7 @@ public class ChromaSlider : MonoBehaviour
             redSlider.value = color.r * 255f;
             greenSlider.value = color.g * 255f;
             blueSlider.value = color.b * 255f;
-            alphaToggle.isOn = color.a == 0f? true : false;
+            alphaToggle.isOn = color.a == 0f;
         }
     }
     
@@ -69,7 +69,7 @@ public class ChromaSlider : MonoBehaviour
         redSlider.value = settings.red;
         greenSlider.value = settings.green;
         blueSlider.value = settings.blue;
-        alphaToggle.isOn = settings.alpha == 0f? true : false;
+        alphaToggle.isOn = settings.alpha == 0f;
 
         UpdateColor();
     }
