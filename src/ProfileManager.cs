@@ -553,7 +553,6 @@ public class ProfileManager : MonoBehaviour
             // After a deletion the old index can lie past the end of the shorter list. For
             // example, deleting the last of three options leaves index 2, which is clamped to 1.
             profileDropdown.value = Mathf.Clamp(profileDropdown.value, 0, profileDropdown.options.Count - 1);
-            string newProfileToLoad = profileDropdown.options[profileDropdown.value].text;
             LoadSelectedProfile();
         }
         else
