@@ -213,7 +213,7 @@ public class TextLabelManager : MonoBehaviour
         return newText;
     }
 
-    public GameObject AddTextLabel(Vector2 position, float fontSize, string text, UnityEngine.Color color, bool isVertical)
+    public GameObject AddTextLabel(Vector2 position, float fontSize, string text, Color color, bool isVertical)
     {
         return AddTextLabel(position, fontSize, text, new SerializableColor(color), isVertical, false);
     }
