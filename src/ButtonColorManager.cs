@@ -30,7 +30,7 @@ public class SerializableColor
 
 
 [System.Serializable]
-public class ColorDto // JSON MIRROR DATA OBJECT CLASS
+public class ColorDto
 {
     public float r;
     public float g;

@@ -10,7 +10,7 @@ public class SA_HorizontalIndicator : MonoBehaviour
 {
     public Slider SA_HorizontalSlider;  // Reference to the SA_Horizontal slider
     public InputActionReference
-        SA_HorizontalAction;     // InputAction for SA_Horizontal (StarboardHorizontalAxis)
+        SA_HorizontalAction;     // InputAction for SA_Horizontal
 
     /// <summary>
     /// Changes only through the toggle event, so this starts false whatever the manager currently

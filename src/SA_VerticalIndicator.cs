@@ -10,7 +10,7 @@ public class SA_VerticalIndicator : MonoBehaviour
 {
     public Slider SA_VerticalSlider;  // Reference to the SA_Vertical slider
     public InputActionReference
-        SA_VerticalAction;     // InputAction for SA_Vertical (StarboardVerticalAxis)
+        SA_VerticalAction;     // InputAction for SA_Vertical
 
     public RebindManager rebindManager;
 

@@ -9,7 +9,7 @@ public class ThrottleIndicator : MonoBehaviour
 {
     public Slider throttleSlider;  // Reference to the throttle slider
     public InputActionReference
-        SA_ThrottleAction;     // InputAction for SA_Throttle (StarboardThrottle)
+        SA_ThrottleAction;     // InputAction for SA_Throttle
     public RebindManager rebindManager;
 
     /// <summary>
