@@ -12,7 +12,7 @@ public class DraggableLabel : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
 
     private RectTransform rectTransform;
     private Canvas canvas;
-    private Vector2 initialPosition;
+    private Vector2 pointerStartPosition;
     private Vector2 offset;
 
     public float gridSize = 10f;
@@ -26,10 +26,10 @@ public class DraggableLabel : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
     public void OnBeginDrag(PointerEventData eventData)
     {
         OnBeginDragEvent?.Invoke();
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, eventData.position, eventData.pressEventCamera, out initialPosition);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, eventData.position, eventData.pressEventCamera, out pointerStartPosition);
         // The offset between the grab point and the label stops the label from jumping so its
         // anchor sits under the pointer.
-        offset = rectTransform.anchoredPosition - initialPosition;
+        offset = rectTransform.anchoredPosition - pointerStartPosition;
     }
 
     public void OnDrag(PointerEventData eventData)

@@ -9,10 +9,10 @@ public class UIDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     private RectTransform rectTransform;
     private Canvas canvas;
     private CanvasGroup canvasGroup;
-    private Vector2 initialPosition;
+    private Vector2 pointerStartPosition;
     public float gridSize = 10f;
     
-    // Gap or offset between the cursor and the slider
+    // Gap or offset between the cursor and the element
     private Vector2 offset;
 
     void Awake()
@@ -31,11 +31,11 @@ public class UIDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
         // events.
         canvasGroup.blocksRaycasts = false;
         
-        // Store the initial position of the draggable element
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, eventData.position, eventData.pressEventCamera, out initialPosition);
+        // Store the pointer's starting point on the canvas
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, eventData.position, eventData.pressEventCamera, out pointerStartPosition);
         
         // Calculate the offset between the cursor position and the current position of the draggable element
-        offset = rectTransform.anchoredPosition - initialPosition;
+        offset = rectTransform.anchoredPosition - pointerStartPosition;
     }
 
     public void OnDrag(PointerEventData eventData)
