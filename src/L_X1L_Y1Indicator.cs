@@ -100,7 +100,7 @@ public class L_X1L_Y1Indicator : MonoBehaviour
 
     private Vector2 ClampPosition(Vector2 position)
     {
-        // Calculate the range of movement for the indicator
+        // Half the size of the border
         float xMax = border.rect.width / 2;
         float yMax = border.rect.height / 2;
 
